@@ -267,13 +267,13 @@ namespace KCoVariaBD
             {
                 p_data_out = 0;
                 p_txtError = cex.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException tex)
             {
                 p_data_out = 0;
                 p_txtError = tex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception e)
             {

@@ -30,6 +30,10 @@ namespace KCoVariaBD.Tests
             Assert.Equal(new object[] { "kactus", "clave" }, data);
             Assert.Equal(1, App.ProgramLogin(new object[] { "" }, out _, out string error));
             Assert.Equal("Usuario no informado", error);
+            var unreachable = new KCoVaria();
+            unreachable.Set_Appserver("localhost", StandIn.FreePort());
+            Assert.Equal(1, unreachable.ProgramLogin(new object[] { "kactus" }, out _, out error));
+            Assert.Contains("Could not connect", error);
         }
 
         [Fact]
@@ -129,6 +133,8 @@ namespace KCoVariaBD.Tests
             Assert.Equal(new byte[] { 9 }, Provider.AS_GetRecords("dspNomina", -1, out _, 0, null, ref parameters, ref ownerData));
             Assert.Equal(0, other.EjecutarSQL(new object[] { "SELECT 1" }, out _, out _));
             Assert.True(server.Printed("ProgramLogin([kactus])", 2));
+            other.Set_Appserver("localhost", StandIn.FreePort());
+            Assert.Throws<COMException>(() => other.AS_GetRecords("dspNomina", -1, out _, 0, null, ref parameters, ref ownerData));
             other.Dispose();
             writer.Dispose();
         }

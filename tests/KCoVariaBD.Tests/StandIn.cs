@@ -23,7 +23,7 @@ namespace KCoVariaBD.Tests
             Start();
         }
 
-        static string FreePort()
+        internal static string FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
