@@ -6,7 +6,7 @@ namespace KCoVariaBD
     [Guid("E6374758-096E-47D5-B964-53DF3D0F8669")]
     public interface IKCoVaria
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string server, string port);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();

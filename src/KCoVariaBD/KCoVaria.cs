@@ -18,25 +18,25 @@ namespace KCoVariaBD
         //variablespara restauracion de conexcion
         private object g_data_in, g_data_out;
         private string g_Txterror;
-        private string g_valueA, g_valueB;
+        private string g_server, g_port;
 
         public KCoVaria()
         {
         }
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_server, g_port);
             if ((ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1))
             {
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string server, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = new ServiceWrapper<IKCoVariaWCF>(valueA, valueB).Channel;
+            g_server = server;
+            g_port = port;
+            com = new ServiceWrapper<IKCoVariaWCF>(server, port).Channel;
         }
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
