@@ -140,7 +140,7 @@ namespace KCoVariaBD
             catch (CommunicationException cex)
             {
                 InicializaServer();
-                return com.AS_DataRequest(ProviderName, ParamIn); ;
+                return com.AS_DataRequest(ProviderName, ParamIn);
             }
             catch (TimeoutException tex)
             {
@@ -252,9 +252,8 @@ namespace KCoVariaBD
             try
             {
                 g_data_in = p_data_in;//para reinicializar
-                object[] arregloIN = (object[])p_data_in;
                 object[] arregloOUT;
-                int resultado = com.ProgramLogin(arregloIN, out arregloOUT, out p_txtError);
+                int resultado = com.ProgramLogin((object[])p_data_in, out arregloOUT, out p_txtError);
                 p_data_out = arregloOUT;
                 return resultado;
 
@@ -371,9 +370,8 @@ namespace KCoVariaBD
         {
             try
             {
-                object[] vArrayPrograma = (object[])pArrPrograma;
                 object[] vDataOUT;
-                com.BuscarPathProgramaArreglo(vArrayPrograma, pStParams, pStTipUsua, pStCodUsua, out vDataOUT);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out vDataOUT);
                 pDataOUT = vDataOUT;
             }
             catch (FaultException ex)
@@ -399,9 +397,7 @@ namespace KCoVariaBD
         {
             try
             {
-                object[] arrArray = (object[])pDataIN;
-                int vResultado = com.GenerarRMT(arrArray);
-                return vResultado;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -426,8 +422,7 @@ namespace KCoVariaBD
         {
             try
             {
-                object[] pArrIN = (object[])pDataIN;
-                com.AsignaEmpresa(pArrIN);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -451,9 +446,8 @@ namespace KCoVariaBD
         {
             try
             {
-                object[] vDataIn = (object[])pDataIN;
                 object[] vDataOUT;
-                int vResultado = com.EjecutarSQL(vDataIn, out vDataOUT, out pStError);
+                int vResultado = com.EjecutarSQL((object[])pDataIN, out vDataOUT, out pStError);
                 pDataOUT = vDataOUT;
                 return vResultado;
             }
@@ -464,19 +458,17 @@ namespace KCoVariaBD
             catch (CommunicationException cex)
             {
                 InicializaServer();
-                object[] pDataIN2 = (object[])pDataIN;
-                object[] pDataOUT2;
-                int vResultado = com.EjecutarSQL(pDataIN2, out pDataOUT2, out pStError);
-                pDataOUT = pDataOUT2;
+                object[] vDataOUT;
+                int vResultado = com.EjecutarSQL((object[])pDataIN, out vDataOUT, out pStError);
+                pDataOUT = vDataOUT;
                 return vResultado;
             }
             catch (TimeoutException tex)
             {
                 InicializaServer();
-                object[] pDataIN2 = (object[])pDataIN;
-                object[] pDataOUT2;
-                int vResultado = com.EjecutarSQL(pDataIN2, out pDataOUT2, out pStError);
-                pDataOUT = pDataOUT2;
+                object[] vDataOUT;
+                int vResultado = com.EjecutarSQL((object[])pDataIN, out vDataOUT, out pStError);
+                pDataOUT = vDataOUT;
                 return vResultado;
             }
             catch (Exception e)
