@@ -88,9 +88,9 @@ namespace KCoVariaBD
             };
             try
             {
-                object x = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ParamsOut, ref OwnerData);
+                object resultado = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ParamsOut, ref OwnerData);
                 Params = "";
-                return x;
+                return resultado;
             }
             catch (FaultException ex)
             {
@@ -100,17 +100,17 @@ namespace KCoVariaBD
             {
                 InicializaServer();
                 //re intentando
-                object x = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ParamsOut, ref OwnerData);
+                object resultado = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ParamsOut, ref OwnerData);
                 Params = "";
-                return x;
+                return resultado;
             }
             catch (TimeoutException tex)
             {
                 InicializaServer();
                 //re intentando
-                object x = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ParamsOut, ref OwnerData);
+                object resultado = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ParamsOut, ref OwnerData);
                 Params = "";
-                return x;
+                return resultado;
             }
             catch (Exception e)
             {
@@ -293,9 +293,9 @@ namespace KCoVariaBD
             try
             {
                 object[] arregloOUT;
-                int i = com.Generic(arregloIN, out arregloOUT);
+                int resultado = com.Generic(arregloIN, out arregloOUT);
                 pDataOUT = arregloOUT;
-                return i;
+                return resultado;
             }
             catch (FaultException ex)
             {
